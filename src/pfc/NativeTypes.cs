@@ -1,0 +1,131 @@
+using System.Runtime.InteropServices;
+
+namespace pfc
+{
+    /// <summary>
+    /// Fixed 8-byte slot mirroring a native string object; managed code only handles it by pointer
+    /// and lets native helpers copy and free it.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    internal struct @string
+    {
+        /// <summary>
+        /// Copies through the native assignment helper so the native side manages the string's
+        /// storage; a raw byte copy would bypass it.
+        /// </summary>
+        public static unsafe void CopyFrom(@string* destination, @string* source)
+        {
+            Module1.AssignStringReference(destination, source);
+        }
+
+        public static unsafe void Destroy(@string* instance)
+        {
+            Module1.chb((NativeStringBuffer*)instance);
+        }
+    }
+}
+
+/// <summary>
+/// Each 4-byte wrapper below holds one native handle and exposes only Assign and Destroy, so every
+/// copy and release goes through a native helper.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NativeBuffer
+{
+    public static unsafe void Assign(NativeBuffer* destination, NativeBuffer* source)
+    {
+        Module1.AssignAuObject(destination, source);
+    }
+
+    public static unsafe void Destroy(NativeBuffer* instance)
+    {
+        Module1.DisposeAuObject(instance);
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NativeList
+{
+    public static unsafe void Assign(NativeList* destination, NativeList* source)
+    {
+        Module1.cgr(destination, source);
+    }
+
+    public static unsafe void Destroy(NativeList* instance)
+    {
+        Module1.cgs(instance);
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+public struct NativeTrackHandle
+{
+    public static unsafe void Assign(NativeTrackHandle* destination, NativeTrackHandle* source)
+    {
+        Module1.cgt(destination, source);
+    }
+
+    public static unsafe void Destroy(NativeTrackHandle* instance)
+    {
+        Module1.cgu(instance);
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NativeFlag
+{
+    public static unsafe void Assign(NativeFlag* destination, NativeFlag* source)
+    {
+        // The source slot is passed as its raw int value, not as a pointer, unlike the
+        // pointer-based wrappers.
+        Module1.cou(destination, *(int*)source);
+    }
+
+    public static unsafe void Destroy(NativeFlag* instance)
+    {
+        Module1.cow(*(int*)instance);
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NativeRange
+{
+    public static unsafe void Assign(NativeRange* destination, NativeRange* source)
+    {
+        Module1.cgx(destination, source);
+    }
+
+    public static unsafe void Destroy(NativeRange* instance)
+    {
+        Module1.cgy(instance);
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NativeCounter
+{
+    public static unsafe void Assign(NativeCounter* destination, NativeCounter* source)
+    {
+        // Like NativeFlag, copies by passing the source's raw int value.
+        Module1.cmv(destination, *(int*)source);
+    }
+
+    public static unsafe void Destroy(NativeCounter* instance)
+    {
+        Module1.cnc(*(int*)instance);
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NativeNode
+{
+    public static unsafe void Assign(NativeNode* destination, NativeNode* source)
+    {
+        Module1.cwv(destination, source);
+    }
+
+    public static unsafe void Destroy(NativeNode* instance)
+    {
+        Module1.cww(instance);
+    }
+}
