@@ -10,7 +10,7 @@ using System.Security;
 using System.Text;
 using System.Threading;
 using foo_touchremote;
-using foo_touchremote.foobar;
+using static foo_touchremote.foobar;
 
 internal partial class Module1
 {
@@ -39,10 +39,10 @@ internal partial class Module1
 	internal static uint __exit_list_size_app_domain;
 
 	[FixedAddressValueType]
-	internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+	internal unsafe static void* __onexitbegin_app_domain;
 
 	[FixedAddressValueType]
-	internal unsafe static delegate*<void>* __onexitend_app_domain;
+	internal unsafe static void* __onexitend_app_domain;
 
 	[FixedAddressValueType]
 	internal unsafe static void* managedHandleValue;
@@ -161,52 +161,52 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal unsafe static extern NativeRange* BindJukeboxPlaylistVote(NativeRange* p0, JukeboxPlaylist_vote* p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void* @new(uint p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "__CxxQueryExceptionSize", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal static extern int __CxxQueryExceptionSize();
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "__CxxDetectRethrow", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int __CxxDetectRethrow(void* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "CloseHandle", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int CloseHandle(void* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "CreateEventW", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern void* CreateEventW(_SECURITY_ATTRIBUTES* p0, int p1, int p2, char* p3);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "__CxxUnregisterExceptionObject", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void delete(void* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "__CxxExceptionFilter", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern void DeleteArray(void* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "__CxxRegisterExceptionObject", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "SetEvent", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern int SetEvent(void* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "WaitForSingleObject", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern uint WaitForSingleObject(void* p0, uint p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -423,7 +423,7 @@ internal partial class Module1
 	internal unsafe static extern NativeRange* BindAlbumArtExtract(NativeRange* p0, AlbumArt_extract* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "atoi", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern int atoi(sbyte* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -512,148 +512,148 @@ internal partial class Module1
 	internal unsafe static extern NativeBuffer* InitializeNativeBuffer(NativeBuffer* p0, PreferencesPageInstance* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "InterlockedExchange", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern int InterlockedExchange(int* p0, int p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("USER32.dll", EntryPoint = "GetWindowLongW", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern int GetWindowLongW(WindowHandle* p0, int p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("USER32.dll", EntryPoint = "SetWindowLongW", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int SetWindowLongW(WindowHandle* p0, int p1, int p2);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("USER32.dll", EntryPoint = "ReleaseCapture", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal static extern int ReleaseCapture();
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "realloc", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void* realloc(void* p0, uint p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "_expand", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void* _expand(void* p0, uint p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "_CxxThrowException", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "_set_abort_behavior", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal static extern uint _set_abort_behavior(uint p0, uint p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "RaiseException", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern void RaiseException(uint p0, uint p1, uint p2, uint* p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern void* malloc(uint p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern void free(void* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "InterlockedDecrement", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int InterlockedDecrement(int* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "InterlockedIncrement", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int InterlockedIncrement(int* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("MSVCR100.dll", EntryPoint = "??0exception@std@@QAE@ABV01@@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	internal unsafe static extern std.exception* InitializeStdException(std.exception* p0, std.exception* p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("MSVCR100.dll", EntryPoint = "??0exception@std@@QAE@ABQBDH@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern std.exception* InitializeStdException(std.exception* p0, sbyte** p1, int p2);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("MSVCR100.dll", EntryPoint = "??1exception@std@@UAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void DisposeStdException(std.exception* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("shared.dll", EntryPoint = "uBugCheck", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal static extern void uBugCheck();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "strlen", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern uint strlen(sbyte* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("shared.dll", EntryPoint = "GetInfiniteWaitEvent", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void* GetInfiniteWaitEvent();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("shared.dll", EntryPoint = "??1uCallStackTracker@@QAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	internal unsafe static extern void DisposeCallStackTracker(uCallStackTracker* p0);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[DllImport("shared.dll", EntryPoint = "??0uCallStackTracker@@QAE@PBD@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern uCallStackTracker* InitializeCallStackTracker(uCallStackTracker* p0, sbyte* p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "memcmp", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int memcmp(void* p0, void* p1, uint p2);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "memcpy", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void* memcpy(void* p0, void* p1, uint p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("shared.dll", EntryPoint = "uPrintfV", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	internal unsafe static extern void uPrintfV(pfc.string_base* p0, sbyte* p1, sbyte* p2);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "strcmp", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int strcmp(sbyte* p0, sbyte* p1);
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("shared.dll", EntryPoint = "stricmp_utf8_ex", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int stricmp_utf8_ex(sbyte* p0, uint p1, sbyte* p2, uint p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "floor", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern double floor(double p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal static extern ulong GetCurrentTimeStamp();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "srand", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal static extern void srand(uint p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "rand", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal static extern int rand();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal unsafe static extern void* _getFiberPtrId();
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "_amsg_exit", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal static extern void _amsg_exit(int p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal static extern void __security_init_cookie();
 
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[DllImport("KERNEL32.dll", EntryPoint = "Sleep", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal static extern void Sleep(uint p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "_cexit", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal static extern void _cexit();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "__FrameUnwindFilter", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[DllImport("msvcrt.dll", EntryPoint = "terminate", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	internal static extern void terminate();
 
 	internal unsafe static void ReleaseCallbackHandle(pfc.gm* e)
@@ -1343,6 +1343,11 @@ internal partial class Module1
 		DisposeInitQuitBase((initquit*)e);
 	}
 
+	internal unsafe static void OnManagedInit(InitQuit* e)
+	{
+		foo_touchremote.ManagedHost.Instance.OnStart();
+	}
+
 	internal unsafe static void OnManagedQuit(InitQuit* e)
 	{
 		foo_touchremote.ManagedHost.Instance.OnQuit();
@@ -1374,6 +1379,36 @@ internal partial class Module1
 	}
 
 	/// <summary>
+	/// Added and modified items go through AddTrack, which replaces a track whose tags changed.
+	/// </summary>
+	internal unsafe static void OnLibraryItemsAdded(bs* e, NativeTrackHandle* p_data, uint p_count)
+	{
+		foo_touchremote.Library library = foo_touchremote.ManagedHost.Instance.MediaLibrary;
+		using (library.BeginWrite())
+		{
+			for (uint i = 0; i < p_count; i++)
+			{
+				library.AddTrack((NativeTrackHandle*)((nint)p_data + i * 4));
+			}
+		}
+		TouchRemote.Core.SessionManager.DatabaseUpdated();
+	}
+
+	internal unsafe static void OnLibraryItemsModified(bs* e, NativeTrackHandle* p_data, uint p_count)
+	{
+		OnLibraryItemsAdded(e, p_data, p_count);
+	}
+
+	internal unsafe static void OnLibraryItemsRemoved(bs* e, NativeTrackHandle* p_data, uint p_count)
+	{
+		for (uint i = 0; i < p_count; i++)
+		{
+			foo_touchremote.ManagedHost.Instance.MediaLibrary.RemoveTrackCore(foo_touchremote.PlaybackSource.FromHandle((NativeTrackHandle*)((nint)p_data + i * 4)));
+		}
+		TouchRemote.Core.SessionManager.DatabaseUpdated();
+	}
+
+	/// <summary>
 	/// Marks playback as running with the given paused flag, but, unlike seek, pause and volume
 	/// changes, it sends no state notification.
 	/// </summary>
@@ -1382,6 +1417,33 @@ internal partial class Module1
 		try
 		{
 			foo_touchremote.ManagedHost.Instance.SetCurrentState(true, p_paused);
+		}
+		finally
+		{
+		}
+	}
+
+	/// <summary>
+	/// The current track becomes the library's track for the new item.
+	/// </summary>
+	internal unsafe static void OnPlaybackNewTrack(PlayCallback* e, NativeTrackHandle* p_track)
+	{
+		try
+		{
+			foo_touchremote.ManagedHost.Instance.SetCurrentTrack(foo_touchremote.ManagedHost.Instance.GetUpdatedTrack(p_track));
+			TouchRemote.Core.SessionManager.StateUpdated();
+		}
+		finally
+		{
+		}
+	}
+
+	internal unsafe static void OnPlaybackStop(PlayCallback* e, playback_control.t_stop_reason p_reason)
+	{
+		try
+		{
+			foo_touchremote.ManagedHost.Instance.SetCurrentState(false, false);
+			TouchRemote.Core.SessionManager.StateUpdated();
 		}
 		finally
 		{

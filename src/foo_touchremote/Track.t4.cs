@@ -58,7 +58,7 @@ namespace foo_touchremote
                 {
                     // Destroys the native handle, then frees its 4-byte slot allocated in
                     // Initialize.
-                    Module1.cgu(handle);
+                    Module1.DisposeNativeTrackHandle(handle);
                     Module1.delete(handle);
                 }
                 p_native_handle = null;
@@ -271,7 +271,7 @@ namespace foo_touchremote
             // caller's handle is destroyed.
             NativeTrackHandle* copy = (NativeTrackHandle*)Module1.@new(4u);
             NativeTrackHandle* result = (copy != null)
-                ? Module1.cgt(copy, ptr)
+                ? Module1.AssignNativeTrackHandle(copy, ptr)
                 : null;
             p_native_handle = result;
         }

@@ -62,12 +62,12 @@ public struct NativeTrackHandle
 {
     public static unsafe void Assign(NativeTrackHandle* destination, NativeTrackHandle* source)
     {
-        Module1.cgt(destination, source);
+        Module1.AssignNativeTrackHandle(destination, source);
     }
 
     public static unsafe void Destroy(NativeTrackHandle* instance)
     {
-        Module1.cgu(instance);
+        Module1.DisposeNativeTrackHandle(instance);
     }
 }
 
@@ -83,7 +83,7 @@ internal struct NativeFlag
 
     public static unsafe void Destroy(NativeFlag* instance)
     {
-        Module1.cow(*(int*)instance);
+        Module1.ReleaseNativeFlag(*(int*)instance);
     }
 }
 
@@ -121,11 +121,11 @@ internal struct NativeNode
 {
     public static unsafe void Assign(NativeNode* destination, NativeNode* source)
     {
-        Module1.cwv(destination, source);
+        Module1.AssignNativeNode(destination, source);
     }
 
     public static unsafe void Destroy(NativeNode* instance)
     {
-        Module1.cww(instance);
+        Module1.DisposeNativeNode(instance);
     }
 }
