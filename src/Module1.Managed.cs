@@ -77,12 +77,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// True when the handle holds no item.
+	/// True when there is no handle or it holds no item.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ctz(NativeTrackHandle* e)
 	{
-		return *(int*)e == 0;
+		return e == null || *(int*)e == 0;
 	}
 
 	internal unsafe static NativeTrackHandle* AssignNativeTrackHandle(NativeTrackHandle* e, NativeTrackHandle* n)
