@@ -32,6 +32,7 @@ namespace foobar2000.Player
             Controls.Add(host);
             PreferencesPageDialog page = new PreferencesPageDialog(m_instance, host.Handle, null);
             Module1.SetPreferencesPageHandle(Module1.CreatePreferencesPageHandle(Slot), page);
+            page.Dock = DockStyle.Fill;
             host.Controls.Add(page);
             AddButton("OK", 290, (s, e) => { Module1.ApplyPreferencesPage(m_instance); Close(); });
             m_apply = AddButton("Apply", 370, (s, e) => Module1.ApplyPreferencesPage(m_instance));
