@@ -131,7 +131,7 @@ namespace foo_touchremote
         private static long LoadDatabaseId()
         {
             long id;
-            if (long.TryParse(foobar.GetSetting(foobar.CFG_DATABASE_ID, (object)null), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out id))
+            if (long.TryParse(Config.Get(foobar.CFG_DATABASE_ID, null), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out id))
             {
                 return id;
             }
