@@ -51,10 +51,5 @@ namespace foo_touchremote
         {
             return StringComparer.OrdinalIgnoreCase.GetHashCode(Path) ^ (Subsong * 397);
         }
-
-        public override String ToString()
-        {
-            return (Subsong != 0) ? Path + " #" + Subsong : Path;
-        }
     }
 }

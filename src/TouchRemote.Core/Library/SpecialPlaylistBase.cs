@@ -62,11 +62,6 @@ namespace TouchRemote.Core.Library
         public virtual void Dispose()
         {
         }
-
-        public override String ToString()
-        {
-            return Name;
-        }
     }
 
     /// <summary>
@@ -108,38 +103,19 @@ namespace TouchRemote.Core.Library
     {
         public Artist(IMediaLibrary library, String name)
         {
-            Library = library;
             Name = name;
         }
 
-        public IMediaLibrary Library { get; }
-
         public String Name { get; }
-
-        public override String ToString()
-        {
-            return Name;
-        }
     }
 
     public class Album : IAlbum
     {
         public Album(IMediaLibrary library, IArtist artist, String title)
         {
-            Library = library;
-            Artist = artist;
             Title = title;
         }
 
-        public IMediaLibrary Library { get; }
-
-        public IArtist Artist { get; }
-
         public String Title { get; }
-
-        public override String ToString()
-        {
-            return Title;
-        }
     }
 }

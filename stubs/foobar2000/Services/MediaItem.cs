@@ -80,10 +80,5 @@ namespace foobar2000
                 return s_byId.TryGetValue(id, out item) ? item : null;
             }
         }
-
-        public override string ToString()
-        {
-            return Path + (Subsong != 0 ? " #" + Subsong : "");
-        }
     }
 }
