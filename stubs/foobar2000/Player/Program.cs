@@ -34,11 +34,11 @@ namespace foobar2000.Player
   order <index>                      set the playback order
   state                              the component's playback state, playlists and revisions
   pl new <name>                      add a playlist
-  pl rename <index> <name>           rename a playlist
+  pl rename <index> <name>           rename a playlist (a locked one refuses)
   pl remove <index>                  remove a playlist
   pl move <from> <to>                move a playlist
   pl activate <index>                make a playlist active
-  pl add <index> <path> [<path> ...] add items to a playlist
+  pl add <index> <path> [<path> ...] add items to a playlist (a locked one refuses)
   pl lock <index>                    lock a playlist as the component's own (it is left out)
   queue <path>                       add an item to the playback queue
   jukebox                            the playback queue as the component's jukebox sees it
@@ -72,7 +72,7 @@ A path may end in #<n> for subsong n; quote words that hold spaces.";
                 {
                     Run(words);
                 }
-                catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is IndexOutOfRangeException)
+                catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is IndexOutOfRangeException || ex is InvalidOperationException)
                 {
                     Console.WriteLine("error: " + ex.Message + " (type help for the commands)");
                 }
@@ -245,9 +245,13 @@ A path may end in #<n> for subsong n; quote words that hold spaces.";
                     break;
                 case "rename":
                     int index = Index(w[2], playlists.Count);
-                    playlists[index].Name = w[3];
                     fixed (byte* name = Utf8(w[3]))
                     {
+                        if (Locked(playlists[index], RenameFlag) && !Module1.TryRenamePlaylist(null, (sbyte*)name, (uint)Encoding.UTF8.GetByteCount(w[3])))
+                        {
+                            throw Refused(index);
+                        }
+                        playlists[index].Name = w[3];
                         Module1.OnPlaylistRenamed(null, (uint)index, (sbyte*)name, (uint)Encoding.UTF8.GetByteCount(w[3]));
                     }
                     break;
@@ -284,6 +288,10 @@ A path may end in #<n> for subsong n; quote words that hold spaces.";
                 case "add":
                     index = Index(w[2], playlists.Count);
                     int start = playlists[index].Items.Count;
+                    if (Locked(playlists[index], AddItemsFlag) && !Module1.TryAddPlaylistItems(null, (uint)start, null, null))
+                    {
+                        throw Refused(index);
+                    }
                     for (int i = 3; i < w.Count; i++)
                     {
                         playlists[index].Items.Add(Item(w[i]));
@@ -298,6 +306,23 @@ A path may end in #<n> for subsong n; quote words that hold spaces.";
                 default:
                     throw new FormatException("unknown command pl " + w[1]);
             }
+        }
+
+        /// <summary>The playlist lock's flag bits for adding items and for renaming.</summary>
+        private const uint AddItemsFlag = 1, RenameFlag = 16;
+
+        /// <summary>
+        /// As the player asks before an edit: whether the component holds the playlist's lock and
+        /// the lock's flags name the edit, so that the lock must allow it.
+        /// </summary>
+        private static bool Locked(foobar2000.Playlist playlist, uint flag)
+        {
+            return playlist.LockOwner == Module1.ComponentName && (Module1.GetPlaylistLockFlags(null) & flag) != 0;
+        }
+
+        private static InvalidOperationException Refused(int index)
+        {
+            return new InvalidOperationException("playlist " + index + " is locked: its lock refuses the edit");
         }
 
         /// <summary>
