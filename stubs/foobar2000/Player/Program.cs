@@ -245,14 +245,15 @@ A path may end in #<n> for subsong n; quote words that hold spaces.";
                     break;
                 case "rename":
                     int index = Index(w[2], playlists.Count);
+                    uint length = (uint)Encoding.UTF8.GetByteCount(w[3]);
                     fixed (byte* name = Utf8(w[3]))
                     {
-                        if (Locked(playlists[index], RenameFlag) && !Module1.TryRenamePlaylist(null, (sbyte*)name, (uint)Encoding.UTF8.GetByteCount(w[3])))
+                        if (Locked(playlists[index], RenameFlag) && !Module1.TryRenamePlaylist(null, (sbyte*)name, length))
                         {
                             throw Refused(index);
                         }
                         playlists[index].Name = w[3];
-                        Module1.OnPlaylistRenamed(null, (uint)index, (sbyte*)name, (uint)Encoding.UTF8.GetByteCount(w[3]));
+                        Module1.OnPlaylistRenamed(null, (uint)index, (sbyte*)name, length);
                     }
                     break;
                 case "remove":
