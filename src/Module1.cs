@@ -3134,7 +3134,7 @@ internal partial class Module1
 					IntPtr intPtr2 = Marshal.ReAllocHGlobal(ptr4, size2);
 					ptr2 = (delegate*<void>*)((nint)intPtr2.ToPointer() - (nint)ptr + (nint)ptr2);
 					ptr = (delegate*<void>*)intPtr2.ToPointer();
-					*__pexit_list_size += 4;
+					*__pexit_list_size += 2;
 				}
 			}
 			*(nint*)ptr2 = (nint)func;
