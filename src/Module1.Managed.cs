@@ -212,6 +212,15 @@ internal partial class Module1
 		}
 	}
 
+	/// <summary>
+	/// Tells the player that its Preferences page's state changed; the player then asks the page
+	/// for its state.
+	/// </summary>
+	internal unsafe static void OnPreferencesPageStateChanged(preferences_page_callback* e)
+	{
+		PreferencesPageCallback.OnStateChanged((IntPtr)e);
+	}
+
 	private unsafe static void ClearFunctor(void* e)
 	{
 		for (int i = 0; i < 24; i++)

@@ -143,7 +143,7 @@ namespace foo_touchremote
 
         /// <summary>
         /// The getter always includes STATE_RESETTABLE, so Reset is always offered. The setter
-        /// stores exactly the value it is given.
+        /// stores exactly the value it is given and tells the host's callback, once there is one.
         /// </summary>
         public int State 
         { 
@@ -152,6 +152,8 @@ namespace foo_touchremote
             }
             set {
                 m_state = value;
+                if (m_callback != null)
+                    Module1.OnPreferencesPageStateChanged(m_callback);
             }
         }
 

@@ -11,12 +11,15 @@ namespace foo_touchremote.Tests
     {
         /// <summary>
         /// The page as the player hosts it: page instance memory with the handle slot at offset
-        /// 24, a window's panel as the parent, destroyed on Dispose.
+        /// 24, a window's panel as the parent, a callback that asks the page's state on each change,
+        /// destroyed on Dispose.
         /// </summary>
         private sealed class HostedPage : IDisposable
         {
             public readonly foobar.PreferencesPageInstance* Instance;
             public readonly PreferencesPageDialog Page;
+            public int Reported;
+            private readonly IntPtr m_callback;
             private readonly Form m_window = new Form();
 
             public HostedPage()
@@ -24,7 +27,8 @@ namespace foo_touchremote.Tests
                 Instance = (foobar.PreferencesPageInstance*)Marshal.AllocHGlobal(28);
                 Panel host = new Panel();
                 m_window.Controls.Add(host);
-                Page = new PreferencesPageDialog(Instance, host.Handle, null);
+                m_callback = PreferencesPageCallback.Create(() => Reported = State);
+                Page = new PreferencesPageDialog(Instance, host.Handle, (preferences_page_callback*)m_callback);
                 Module1.SetPreferencesPageHandle(Module1.CreatePreferencesPageHandle((im*)((byte*)Instance + 24)), Page);
                 host.Controls.Add(Page);
                 m_window.Show();
@@ -44,6 +48,7 @@ namespace foo_touchremote.Tests
             {
                 Module1.GetPreferencesPageHandle((im*)((byte*)Instance + 24)).DestroyWindowHandle();
                 m_window.Dispose();
+                PreferencesPageCallback.Free(m_callback);
                 Marshal.FreeHGlobal((IntPtr)Instance);
             }
         }
@@ -89,8 +94,10 @@ namespace foo_touchremote.Tests
             {
                 page.Find<CheckBox>("httpLoggingCheckBox").Checked = true;
                 Assert.Equal(8 | 1, page.State);
+                Assert.Equal(8 | 1, page.Reported);
                 page.Find<TextBox>("songGenreFormat").Text = "%style%";
                 Assert.Equal(8 | 2 | 1, page.State);
+                Assert.Equal(8 | 2 | 1, page.Reported);
             }
         }
 

@@ -11,13 +11,14 @@ namespace foobar2000.Player
     /// <summary>
     /// Holds the page instance's memory with the page's handle slot at offset 24, gives the page
     /// a panel's window as its parent, and sends OK, Apply and Reset through the component's
-    /// handlers. Apply is enabled while the page reports a change.
+    /// handlers. Apply is enabled while the page's state, asked again each time the page reports a
+    /// change, holds a change.
     /// </summary>
     internal sealed unsafe class PreferencesWindow : Form
     {
         private readonly foobar.PreferencesPageInstance* m_instance;
         private readonly Button m_apply;
-        private readonly Timer m_timer;
+        private readonly IntPtr m_callback;
 
         public PreferencesWindow()
         {
@@ -30,16 +31,20 @@ namespace foobar2000.Player
             }
             Panel host = new Panel { Location = new Point(5, 5), Size = new Size(530, 466) };
             Controls.Add(host);
-            PreferencesPageDialog page = new PreferencesPageDialog(m_instance, host.Handle, null);
+            m_callback = PreferencesPageCallback.Create(UpdateApply);
+            PreferencesPageDialog page = new PreferencesPageDialog(m_instance, host.Handle, (preferences_page_callback*)m_callback);
             Module1.SetPreferencesPageHandle(Module1.CreatePreferencesPageHandle(Slot), page);
             page.Dock = DockStyle.Fill;
             host.Controls.Add(page);
             AddButton("OK", 290, (s, e) => { Module1.ApplyPreferencesPage(m_instance); Close(); });
             m_apply = AddButton("Apply", 370, (s, e) => Module1.ApplyPreferencesPage(m_instance));
             AddButton("Reset", 450, (s, e) => Module1.ResetPreferencesPage(m_instance));
-            m_timer = new Timer { Interval = 100 };
-            m_timer.Tick += (s, e) => m_apply.Enabled = (Module1.GetPreferencesPageState(m_instance) & 1) != 0;
-            m_timer.Start();
+            UpdateApply();
+        }
+
+        private void UpdateApply()
+        {
+            m_apply.Enabled = (Module1.GetPreferencesPageState(m_instance) & 1) != 0;
         }
 
         private im* Slot
@@ -60,8 +65,8 @@ namespace foobar2000.Player
         /// </summary>
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            m_timer.Dispose();
             Module1.GetPreferencesPageHandle(Slot).DestroyWindowHandle();
+            PreferencesPageCallback.Free(m_callback);
             base.OnFormClosed(e);
             Marshal.FreeHGlobal((IntPtr)m_instance);
         }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace foobar2000
 {
@@ -129,6 +130,31 @@ namespace foobar2000
                 Lines.Add(line);
                 Console.Out.WriteLine("console: " + line);
             }
+        }
+    }
+
+    /// <summary>
+    /// The player's callback that its Preferences page reports state changes to: native memory
+    /// holding a handle of the player's handler.
+    /// </summary>
+    public static class PreferencesPageCallback
+    {
+        public static IntPtr Create(Action stateChanged)
+        {
+            IntPtr callback = Marshal.AllocHGlobal(IntPtr.Size);
+            Marshal.WriteIntPtr(callback, GCHandle.ToIntPtr(GCHandle.Alloc(stateChanged)));
+            return callback;
+        }
+
+        public static void OnStateChanged(IntPtr callback)
+        {
+            ((Action)GCHandle.FromIntPtr(Marshal.ReadIntPtr(callback)).Target)();
+        }
+
+        public static void Free(IntPtr callback)
+        {
+            GCHandle.FromIntPtr(Marshal.ReadIntPtr(callback)).Free();
+            Marshal.FreeHGlobal(callback);
         }
     }
 
