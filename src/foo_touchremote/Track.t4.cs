@@ -35,6 +35,7 @@ namespace foo_touchremote
 
         private void DisposeImpl()
         {
+            DisposeUnmanaged();
         }
 
         unsafe private void DisposeUnmanaged()
@@ -279,8 +280,8 @@ namespace foo_touchremote
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
         {
-            // Native memory is released only on the finalizer path; Dispose(true) runs the empty
-            // DisposeImpl and then suppresses finalization.
+            // Native memory is released on both paths: Dispose(true) through DisposeImpl, before
+            // finalization is suppressed.
             if (disposing)
             {
                 DisposeImpl();

@@ -19,8 +19,10 @@ namespace foo_touchremote.Tests
                 player.Start();
 
                 Assert.Equal(new[] { "A", "B" }, player.Library.Tracks.Select(t => t.Title).OrderBy(t => t));
+                Track track = (Track)player.Library.Tracks.First();
                 Module1.OnManagedQuit(null);
                 Assert.Null(ManagedHost.Instance.MediaLibrary);
+                Assert.True(Pointer.Unbox(typeof(Track).GetField("p_native_handle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(track)) == null);
             }
         }
 
