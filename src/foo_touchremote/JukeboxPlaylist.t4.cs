@@ -46,7 +46,8 @@ namespace foo_touchremote
             {
                 // Only the first read after construction or Invalidate asks the native side; later
                 // reads return the cached list.
-                if (m_tracks == null)
+                List<ITrack> tracks = m_tracks;
+                if (tracks == null)
                 {
                     unsafe
                     {
@@ -69,12 +70,12 @@ namespace foo_touchremote
                         }
                         // Caching the count with the list keeps TrackCount in step with what
                         // callers see.
-                        List<ITrack> tracks = Module1.btm(j, this, 0);
+                        tracks = Module1.btm(j, this, 0);
                         m_tracks = tracks;
                         m_trackCount = tracks.Count;
                     }
                 }
-                return m_tracks;
+                return tracks;
             }
         }
 

@@ -144,8 +144,8 @@ namespace foo_touchremote
         #region Object overrides
         public override bool Equals(object other)
         {
-            // A non-IPlaylist argument makes this cast throw instead of returning false.
-            return Equals((IPlaylist)other);
+            // A non-IPlaylist argument becomes null, which is not equal.
+            return Equals(other as IPlaylist);
         }
 
         [return: MarshalAs(UnmanagedType.I1)]

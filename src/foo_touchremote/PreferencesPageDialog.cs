@@ -892,7 +892,8 @@ namespace foo_touchremote
             // "X16" formats the database id as 16 upper-case hex digits, zero-padded; for example,
             // 255 becomes 00000000000000FF. The list is reloaded afterwards because the dialog may
             // have paired a new device.
-            new PairingDialog(ManagedHost.Instance.DatabaseId.ToString("X16")).ShowDialog();
+            using (PairingDialog dialog = new PairingDialog(ManagedHost.Instance.DatabaseId.ToString("X16")))
+                dialog.ShowDialog();
             LoadDeviceList();
             UpdateDeviceState();
         }

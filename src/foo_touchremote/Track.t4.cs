@@ -208,8 +208,8 @@ namespace foo_touchremote
         #region Object overrides
         public override bool Equals(object other)
         {
-            // A non-ITrack argument makes this cast throw instead of returning false.
-            return Equals((ITrack)other);
+            // A non-ITrack argument becomes null, which is not equal.
+            return Equals(other as ITrack);
         }
 
         [return: MarshalAs(UnmanagedType.I1)]
@@ -238,7 +238,7 @@ namespace foo_touchremote
             if (object.ReferenceEquals(other, null))
             {
                 // Null and non-Track values order before this track.
-                return -1;
+                return 1;
             }
             if (object.ReferenceEquals(other, this))
             {
@@ -247,7 +247,7 @@ namespace foo_touchremote
             Track other2 = other as Track;
             if (other2 == null)
             {
-                return -1;
+                return 1;
             }
             return ((IComparable<IPlaybackSource>)m_source).CompareTo(other2.m_source);
         }

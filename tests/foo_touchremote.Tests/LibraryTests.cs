@@ -137,7 +137,7 @@ namespace foo_touchremote.Tests
                 Assert.False(first.Equals(later));
                 Assert.True(first.CompareTo(later) < 0);
                 Assert.True(later.CompareTo(first) > 0);
-                Assert.Equal(-1, first.CompareTo(null));
+                Assert.Equal(1, first.CompareTo(null));
                 Assert.Equal(new PlaybackSource("/MUSIC/LIB-A.MP3", 0), first.Source);
                 Assert.NotEqual(new PlaybackSource("/music/lib-A.mp3", 1), first.Source);
                 Assert.Throws<ArgumentNullException>(() => new Track(player.Library, null, first.Source));
