@@ -42,14 +42,6 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Library's failure report.
-	/// </summary>
-	internal static void bxh(string message)
-	{
-		LogError(message);
-	}
-
-	/// <summary>
 	/// The component's own file path as NUL-terminated UTF-8, made once.
 	/// </summary>
 	internal unsafe static sbyte* GetModulePath()
@@ -80,7 +72,7 @@ internal partial class Module1
 	/// True when there is no handle or it holds no item.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ctz(NativeTrackHandle* e)
+	internal unsafe static bool IsEmptyTrackHandle(NativeTrackHandle* e)
 	{
 		return e == null || *(int*)e == 0;
 	}
@@ -99,7 +91,7 @@ internal partial class Module1
 	/// <summary>
 	/// Releases a track's copy of its handle through the player while it runs.
 	/// </summary>
-	internal unsafe static void cvk(NativeTrackHandle* e)
+	internal unsafe static void ReleaseTrackHandle(NativeTrackHandle* e)
 	{
 		DisposeNativeTrackHandle(e);
 	}
@@ -107,7 +99,7 @@ internal partial class Module1
 	/// <summary>
 	/// Once the player is gone there is no one to release to: the copy only forgets the item.
 	/// </summary>
-	internal unsafe static void cvl(NativeTrackHandle* e)
+	internal unsafe static void ForgetTrackHandle(NativeTrackHandle* e)
 	{
 		ClearAz(e);
 	}
@@ -116,7 +108,7 @@ internal partial class Module1
 	/// Compiles the format strings of the settings that Track.ReadInfo reads through, once; a
 	/// stored format that doesn't compile falls back to its default.
 	/// </summary>
-	internal unsafe static void cwf()
+	internal unsafe static void CompileTitleFormats()
 	{
 		if (songTitleFormat != null)
 		{
@@ -156,7 +148,7 @@ internal partial class Module1
 	/// Sets up the jukebox's track enumerator in its 24 bytes: it reads the queue from the first
 	/// entry.
 	/// </summary>
-	internal unsafe static JukeboxPlaylistTracks_enum* btt(JukeboxPlaylistTracks_enum* e)
+	internal unsafe static JukeboxPlaylistTracks_enum* InitializeJukeboxPlaylistTracksEnum(JukeboxPlaylistTracks_enum* e)
 	{
 		ClearFunctor(e);
 		return e;
@@ -166,7 +158,7 @@ internal partial class Module1
 	/// The player's playback queue from entry `start`, in order, as the jukebox's tracks; the
 	/// enumerator's memory is freed after.
 	/// </summary>
-	internal unsafe static List<TouchRemote.Interfaces.ITrack> btm(JukeboxPlaylistTracks_enum* e, JukeboxPlaylist playlist, int start)
+	internal unsafe static List<TouchRemote.Interfaces.ITrack> EnumerateJukeboxPlaylistTracks(JukeboxPlaylistTracks_enum* e, JukeboxPlaylist playlist, int start)
 	{
 		List<TouchRemote.Interfaces.ITrack> tracks = new List<TouchRemote.Interfaces.ITrack>();
 		try
@@ -189,7 +181,7 @@ internal partial class Module1
 		return tracks;
 	}
 
-	internal unsafe static JukeboxPlaylist_vote* bub(JukeboxPlaylist_vote* e)
+	internal unsafe static JukeboxPlaylist_vote* InitializeJukeboxPlaylistVote(JukeboxPlaylist_vote* e)
 	{
 		ClearFunctor(e);
 		return e;
@@ -199,7 +191,7 @@ internal partial class Module1
 	/// Queues the track's item at the end of the player's playback queue; the vote's memory is
 	/// freed after.
 	/// </summary>
-	internal unsafe static void bty(JukeboxPlaylist_vote* e, JukeboxPlaylist playlist, TouchRemote.Interfaces.ITrack track)
+	internal unsafe static void InvokeJukeboxPlaylistVote(JukeboxPlaylist_vote* e, JukeboxPlaylist playlist, TouchRemote.Interfaces.ITrack track)
 	{
 		try
 		{

@@ -37,28 +37,28 @@ internal partial class Module1
 	internal unsafe static service_factory_base* serviceFactoryHead;
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void chb(NativeStringBuffer* p0);
+	internal unsafe static extern void DisposeStringBuffer(NativeStringBuffer* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void cgr(NativeList* p0, NativeList* p1);
+	internal unsafe static extern void AssignNativeList(NativeList* p0, NativeList* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void cgs(NativeList* p0);
+	internal unsafe static extern void DisposeNativeList(NativeList* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void cou(NativeFlag* p0, int p1);
+	internal unsafe static extern void AssignNativeFlag(NativeFlag* p0, int p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void cgx(NativeRange* p0, NativeRange* p1);
+	internal unsafe static extern void AssignNativeRange(NativeRange* p0, NativeRange* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void cgy(NativeRange* p0);
+	internal unsafe static extern void DisposeNativeRange(NativeRange* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void cmv(NativeCounter* p0, int p1);
+	internal unsafe static extern void AssignNativeCounter(NativeCounter* p0, int p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal static extern void cnc(int p0);
+	internal static extern void ReleaseNativeCounter(int p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal static extern void ReleaseNativeFlag(int p0);

@@ -58,7 +58,7 @@ namespace foo_touchremote
                         // freed here; once it succeeds, the memory is not freed in this method.
                         try
                         {
-                            j = (t != null) ? Module1.btt(t) : null;
+                            j = (t != null) ? Module1.InitializeJukeboxPlaylistTracksEnum(t) : null;
                             constructed = true;
                         }
                         finally
@@ -70,7 +70,7 @@ namespace foo_touchremote
                         }
                         // Caching the count with the list keeps TrackCount in step with what
                         // callers see.
-                        tracks = Module1.btm(j, this, 0);
+                        tracks = Module1.EnumerateJukeboxPlaylistTracks(j, this, 0);
                         m_tracks = tracks;
                         m_trackCount = tracks.Count;
                     }
@@ -103,7 +103,7 @@ namespace foo_touchremote
             JukeboxPlaylist_vote* h;
             try
             {
-                h = (t != null) ? Module1.bub(t) : null;
+                h = (t != null) ? Module1.InitializeJukeboxPlaylistVote(t) : null;
                 constructed = true;
             }
             finally
@@ -113,7 +113,7 @@ namespace foo_touchremote
                     Module1.delete(t);
                 }
             }
-            Module1.bty(h, this, track);
+            Module1.InvokeJukeboxPlaylistVote(h, this, track);
         }
 
         internal void Invalidate()

@@ -189,7 +189,7 @@ namespace foo_touchremote
         unsafe internal void AddTrack(NativeTrackHandle* handle)
         {
             // A handle the native check rejects is skipped quietly rather than added.
-            if (Module1.ctz(handle))
+            if (Module1.IsEmptyTrackHandle(handle))
             {
                 return;
             }
@@ -219,9 +219,9 @@ namespace foo_touchremote
             }
             catch (Exception ex)
             {
-                // Failures are handed to a native helper as text, so one bad track doesn't stop
+                // Failures are logged as text, so one bad track doesn't stop
                 // the others from being added.
-                Module1.bxh(ex.ToString());
+                Module1.LogError(ex.ToString());
             }
         }
 

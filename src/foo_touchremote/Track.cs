@@ -19,7 +19,7 @@ namespace foo_touchremote
             {
                 throw new System.ArgumentNullException("library");
             }
-            if (Module1.ctz(ptr))
+            if (Module1.IsEmptyTrackHandle(ptr))
             {
                 throw new System.ArgumentNullException("ptr");
             }
@@ -48,11 +48,11 @@ namespace foo_touchremote
                 // active.
                 if (Module1.IsManagedHostActive())
                 {
-                    Module1.cvk(p_native_handle);
+                    Module1.ReleaseTrackHandle(p_native_handle);
                 }
                 else
                 {
-                    Module1.cvl(p_native_handle);
+                    Module1.ForgetTrackHandle(p_native_handle);
                 }
                 NativeTrackHandle* handle = p_native_handle;
                 if (handle != null)
@@ -266,7 +266,7 @@ namespace foo_touchremote
         {
             // Runs before ReadInfo; the tag fields are read from the handle before the handle is
             // copied.
-            Module1.cwf();
+            Module1.CompileTitleFormats();
             this.ReadInfo(ptr);
             // Keeps a private 4-byte copy of the handle so the track stays valid after the
             // caller's handle is destroyed.

@@ -20,7 +20,7 @@ namespace pfc
 
         public static unsafe void Destroy(@string* instance)
         {
-            Module1.chb((NativeStringBuffer*)instance);
+            Module1.DisposeStringBuffer((NativeStringBuffer*)instance);
         }
     }
 }
@@ -48,12 +48,12 @@ internal struct NativeList
 {
     public static unsafe void Assign(NativeList* destination, NativeList* source)
     {
-        Module1.cgr(destination, source);
+        Module1.AssignNativeList(destination, source);
     }
 
     public static unsafe void Destroy(NativeList* instance)
     {
-        Module1.cgs(instance);
+        Module1.DisposeNativeList(instance);
     }
 }
 
@@ -78,7 +78,7 @@ internal struct NativeFlag
     {
         // The source slot is passed as its raw int value, not as a pointer, unlike the
         // pointer-based wrappers.
-        Module1.cou(destination, *(int*)source);
+        Module1.AssignNativeFlag(destination, *(int*)source);
     }
 
     public static unsafe void Destroy(NativeFlag* instance)
@@ -92,12 +92,12 @@ internal struct NativeRange
 {
     public static unsafe void Assign(NativeRange* destination, NativeRange* source)
     {
-        Module1.cgx(destination, source);
+        Module1.AssignNativeRange(destination, source);
     }
 
     public static unsafe void Destroy(NativeRange* instance)
     {
-        Module1.cgy(instance);
+        Module1.DisposeNativeRange(instance);
     }
 }
 
@@ -107,12 +107,12 @@ internal struct NativeCounter
     public static unsafe void Assign(NativeCounter* destination, NativeCounter* source)
     {
         // Like NativeFlag, copies by passing the source's raw int value.
-        Module1.cmv(destination, *(int*)source);
+        Module1.AssignNativeCounter(destination, *(int*)source);
     }
 
     public static unsafe void Destroy(NativeCounter* instance)
     {
-        Module1.cnc(*(int*)instance);
+        Module1.ReleaseNativeCounter(*(int*)instance);
     }
 }
 
