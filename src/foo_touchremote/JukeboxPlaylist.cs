@@ -92,7 +92,7 @@ namespace foo_touchremote
         
         public unsafe virtual void Vote(ITrack track)
         {
-            if ((track == null))
+            if (track == null)
             {
                 throw new System.ArgumentNullException("track");
             }

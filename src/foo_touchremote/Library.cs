@@ -156,7 +156,7 @@ namespace foo_touchremote
                 return false;
             }
             // Only the same instance counts as equal.
-            return (object.ReferenceEquals(other, this) ? true : false);
+            return object.ReferenceEquals(other, this);
         }
 
         public override String ToString()
@@ -211,7 +211,7 @@ namespace foo_touchremote
                     m_tracks[track.Source] = track;
                     // If the replaced track was playing, the current track is moved to the new
                     // object so listeners don't keep a stale instance.
-                    if (!object.ReferenceEquals(old, null) && (object)(ManagedHost.Instance.CurrentTrack) == (object)(old))
+                    if (!object.ReferenceEquals(old, null) && ManagedHost.Instance.CurrentTrack == old)
                     {
                         ManagedHost.Instance.SetCurrentTrack(track);
                     }
@@ -227,14 +227,14 @@ namespace foo_touchremote
 
         internal ITrack GetTrackCore(IPlaybackSource key)
         {
-            ITrack re = null;
-            if ((object)key == null)
+            ITrack track = null;
+            if (key == null)
             {
                 return null;
             }
-            if (m_tracks.TryGetValue(key, out re))
+            if (m_tracks.TryGetValue(key, out track))
             {
-                return re;
+                return track;
             }
             return null;
         }
@@ -244,7 +244,7 @@ namespace foo_touchremote
         /// </summary>
         internal void RemoveTrackCore(IPlaybackSource key)
         {
-            if ((object)key != null)
+            if (key != null)
             {
                 using (IDisposable disposable = BeginWrite())
                 {

@@ -15,7 +15,7 @@ namespace foo_touchremote
         /// </summary>
         public unsafe Track(IMediaLibrary library, NativeTrackHandle* ptr, IPlaybackSource location)
         {
-            if ((library == null))
+            if (library == null)
             {
                 throw new System.ArgumentNullException("library");
             }
@@ -23,7 +23,7 @@ namespace foo_touchremote
             {
                 throw new System.ArgumentNullException("ptr");
             }
-            if ((location == null))
+            if (location == null)
             {
                 throw new System.ArgumentNullException("location");
             }
@@ -54,14 +54,10 @@ namespace foo_touchremote
                 {
                     Module1.ForgetTrackHandle(p_native_handle);
                 }
-                NativeTrackHandle* handle = p_native_handle;
-                if (handle != null)
-                {
-                    // Destroys the native handle, then frees its 4-byte slot allocated in
-                    // Initialize.
-                    Module1.DisposeNativeTrackHandle(handle);
-                    Module1.delete(handle);
-                }
+                // Destroys the native handle, then frees its 4-byte slot allocated in
+                // Initialize.
+                Module1.DisposeNativeTrackHandle(p_native_handle);
+                Module1.delete(p_native_handle);
                 p_native_handle = null;
             }
         }
@@ -73,14 +69,14 @@ namespace foo_touchremote
             {
                 // Ids come from the library's IDProvider, so m_library must be the concrete
                 // Library or this cast throws.
-                return (int)(((Library)m_library).Identifiers.GetId(this));
+                return ((Library)m_library).Identifiers.GetId(this);
             }
         }
         public virtual long PersistentId
         {
             get
             {
-                return (long)(((Library)m_library).Identifiers.GetPersistentId(this));
+                return ((Library)m_library).Identifiers.GetPersistentId(this);
             }
         }
         public virtual IPlaybackSource Source
@@ -129,7 +125,7 @@ namespace foo_touchremote
                     return m_artist;
                 }
                 IArtist artist = m_artistPtr;
-                if ((artist != null))
+                if (artist != null)
                 {
                     return artist.Name;
                 }
@@ -141,7 +137,7 @@ namespace foo_touchremote
             get
             {
                 IArtist artist = m_artistPtr;
-                if ((artist != null))
+                if (artist != null)
                 {
                     return artist.Name;
                 }
@@ -153,7 +149,7 @@ namespace foo_touchremote
             get
             {
                 IAlbum album = m_albumPtr;
-                if ((album != null))
+                if (album != null)
                 {
                     return album.Title;
                 }
@@ -225,12 +221,12 @@ namespace foo_touchremote
             }
             // Tracks are equal when their playback sources are equal, which matches GetHashCode
             // hashing m_source.
-            Track other2 = other as Track;
-            if (other2 == null)
+            Track otherTrack = other as Track;
+            if (otherTrack == null)
             {
                 return false;
             }
-            return ((IEquatable<IPlaybackSource>)m_source).Equals(other2.m_source);
+            return ((IEquatable<IPlaybackSource>)m_source).Equals(otherTrack.m_source);
         }
 
         public virtual int CompareTo(ITrack other)
@@ -244,12 +240,12 @@ namespace foo_touchremote
             {
                 return 0;
             }
-            Track other2 = other as Track;
-            if (other2 == null)
+            Track otherTrack = other as Track;
+            if (otherTrack == null)
             {
                 return 1;
             }
-            return ((IComparable<IPlaybackSource>)m_source).CompareTo(other2.m_source);
+            return ((IComparable<IPlaybackSource>)m_source).CompareTo(otherTrack.m_source);
         }
 
         public override String ToString()
@@ -271,10 +267,9 @@ namespace foo_touchremote
             // Keeps a private 4-byte copy of the handle so the track stays valid after the
             // caller's handle is destroyed.
             NativeTrackHandle* copy = (NativeTrackHandle*)Module1.@new(4u);
-            NativeTrackHandle* result = (copy != null)
+            p_native_handle = (copy != null)
                 ? Module1.AssignNativeTrackHandle(copy, ptr)
                 : null;
-            p_native_handle = result;
         }
 
         [HandleProcessCorruptedStateExceptions]
