@@ -30,7 +30,7 @@ namespace foo_touchremote
             m_artist = Module1.songArtistFormat.FormatIfFound(item);
             m_genre = Module1.songGenreFormat.FormatIfFound(item);
             m_composer = Module1.songComposerFormat.FormatIfFound(item);
-            ((Library)m_library).RegisterAlbumAndArtist(Module1.songAlbumArtistFormat.FormatIfFound(item), Module1.songAlbumFormat.FormatIfFound(item), ref m_artistPtr, ref m_albumPtr);
+            ((Library)m_library).RegisterAlbumAndArtist(Module1.songAlbumArtistFormat.FormatIfFound(item), Module1.songAlbumFormat.FormatIfFound(item), ref m_albumArtist, ref m_album);
             m_rating = (Rating)Math.Max(0, Math.Min(5, LeadingNumber(Module1.songRatingFormat.FormatIfFound(item))));
             string number;
             m_trackNumber = item.Tags.TryGetValue("tracknumber", out number) ? LeadingNumber(number) : 0;

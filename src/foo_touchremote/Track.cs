@@ -97,14 +97,14 @@ namespace foo_touchremote
         {
             get
             {
-                return m_artistPtr;
+                return m_albumArtist;
             }
         }
         public virtual IAlbum Album
         {
             get
             {
-                return m_albumPtr;
+                return m_album;
             }
         }
         public virtual String Title
@@ -124,7 +124,7 @@ namespace foo_touchremote
                 {
                     return m_artist;
                 }
-                IArtist artist = m_artistPtr;
+                IArtist artist = m_albumArtist;
                 if (artist != null)
                 {
                     return artist.Name;
@@ -136,7 +136,7 @@ namespace foo_touchremote
         {
             get
             {
-                IArtist artist = m_artistPtr;
+                IArtist artist = m_albumArtist;
                 if (artist != null)
                 {
                     return artist.Name;
@@ -148,7 +148,7 @@ namespace foo_touchremote
         {
             get
             {
-                IAlbum album = m_albumPtr;
+                IAlbum album = m_album;
                 if (album != null)
                 {
                     return album.Title;
@@ -306,8 +306,8 @@ namespace foo_touchremote
         private Int32 m_trackNumber;
         private Int32 m_discNumber;
         private Rating m_rating;
-        private IAlbum m_albumPtr;
-        private IArtist m_artistPtr;
+        private IAlbum m_album;
+        private IArtist m_albumArtist;
         private String m_title;
         private String m_artist;
         private String m_genre;
