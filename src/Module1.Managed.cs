@@ -101,7 +101,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ForgetTrackHandle(NativeTrackHandle* e)
 	{
-		ClearAz(e);
+		ClearNativeTrackHandle(e);
 	}
 
 	/// <summary>

@@ -798,11 +798,11 @@ internal partial class Module1
 
 	internal unsafe static t_playback_queue_item* ResetPlaybackQueueItem(t_playback_queue_item* e)
 	{
-		ClearAz((NativeTrackHandle*)e);
+		ClearNativeTrackHandle((NativeTrackHandle*)e);
 		return e;
 	}
 
-	internal unsafe static void* DeleteAzObject(NativeTrackHandle* e, uint n)
+	internal unsafe static void* DeleteNativeTrackHandle(NativeTrackHandle* e, uint n)
 	{
 		DisposeNativeTrackHandle(e);
 		if ((n & 1u) != 0)
@@ -1321,7 +1321,7 @@ internal partial class Module1
 
 	internal unsafe static void NotifyAutoPlaylist(AutoPlaylistClient* e, NativeCounter* notify)
 	{
-		NotifyCd(notify);
+		NotifyCompletion(notify);
 	}
 
 	internal unsafe static void WriteAutoPlaylistStream(AutoPlaylistClient* e, foobar2000_io.stream_writer* p_stream, foobar2000_io.abort_callback* p_abort)
@@ -1923,7 +1923,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static NativeTrackHandle* ClearAz(NativeTrackHandle* e)
+	internal unsafe static NativeTrackHandle* ClearNativeTrackHandle(NativeTrackHandle* e)
 	{
 		*(int*)e = 0;
 		return e;
@@ -2061,7 +2061,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void DisposeAuObject(NativeBuffer* e)
+	internal unsafe static void DisposeNativeBuffer(NativeBuffer* e)
 	{
 		ReleaseNativeBuffer(*(nint*)e);
 	}
@@ -2140,7 +2140,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static NativeBuffer* AssignAuObject(NativeBuffer* e, NativeBuffer* p_source)
+	internal unsafe static NativeBuffer* AssignNativeBuffer(NativeBuffer* e, NativeBuffer* p_source)
 	{
 		AttachNativeBuffer(e, *(nint*)p_source);
 		return e;
@@ -2499,7 +2499,7 @@ internal partial class Module1
 		return (NativeTrackHandle*)(*(int*)((nint)e + 4) + (int)(n * 4));
 	}
 
-	internal unsafe static void NotifyCd(NativeCounter* e)
+	internal unsafe static void NotifyCompletion(NativeCounter* e)
 	{
 		InvokeCompletionNotify(*(int*)e);
 	}
@@ -2571,12 +2571,12 @@ internal partial class Module1
 		return *(cl**)e;
 	}
 
-	internal unsafe static void DisposeBgObject(NativeFlag* e)
+	internal unsafe static void DisposeNativeFlag(NativeFlag* e)
 	{
 		ReleaseNativeFlag(*(int*)e);
 	}
 
-	internal unsafe static NativeFlag* InitializeBgObject(NativeFlag* e)
+	internal unsafe static NativeFlag* InitializeNativeFlag(NativeFlag* e)
 	{
 		*(int*)e = 0;
 		return e;

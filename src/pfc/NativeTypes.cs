@@ -34,12 +34,12 @@ internal struct NativeBuffer
 {
     public static unsafe void Assign(NativeBuffer* destination, NativeBuffer* source)
     {
-        Module1.AssignAuObject(destination, source);
+        Module1.AssignNativeBuffer(destination, source);
     }
 
     public static unsafe void Destroy(NativeBuffer* instance)
     {
-        Module1.DisposeAuObject(instance);
+        Module1.DisposeNativeBuffer(instance);
     }
 }
 
