@@ -1042,7 +1042,7 @@ internal partial class Module1
 			while (*ptr != 0);
 		}
 		// The length in bytes, excluding the terminator.
-		uint num = (uint)((int)ptr - (int)value);
+		uint num = (uint)(ptr - value);
 		if (num == 0)
 		{
 			return string.Empty;
@@ -1066,7 +1066,7 @@ internal partial class Module1
 			}
 			catch (FormatException ex)
 			{
-				LogError(((Exception)ex).ToString());
+				LogError(ex.ToString());
 			}
 		}
 	}
@@ -1414,13 +1414,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void OnPlaybackCommand(PlayCallback* e, playback_control.t_track_command p_command, [MarshalAs(UnmanagedType.U1)] bool p_paused)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentState(true, p_paused);
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentState(true, p_paused);
 	}
 
 	/// <summary>
@@ -1428,50 +1422,26 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void OnPlaybackNewTrack(PlayCallback* e, NativeTrackHandle* p_track)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentTrack(foo_touchremote.ManagedHost.Instance.GetUpdatedTrack(p_track));
-			TouchRemote.Core.SessionManager.StateUpdated();
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentTrack(foo_touchremote.ManagedHost.Instance.GetUpdatedTrack(p_track));
+		TouchRemote.Core.SessionManager.StateUpdated();
 	}
 
 	internal unsafe static void OnPlaybackStop(PlayCallback* e, playback_control.t_stop_reason p_reason)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentState(false, false);
-			TouchRemote.Core.SessionManager.StateUpdated();
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentState(false, false);
+		TouchRemote.Core.SessionManager.StateUpdated();
 	}
 
 	internal unsafe static void OnPlaybackSeek(PlayCallback* e, double p_time)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentPosition(p_time);
-			TouchRemote.Core.SessionManager.StateUpdated();
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentPosition(p_time);
+		TouchRemote.Core.SessionManager.StateUpdated();
 	}
 
 	internal unsafe static void OnPlaybackPauseChanged(PlayCallback* e, [MarshalAs(UnmanagedType.U1)] bool p_state)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentState(true, p_state);
-			TouchRemote.Core.SessionManager.StateUpdated();
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentState(true, p_state);
+		TouchRemote.Core.SessionManager.StateUpdated();
 	}
 
 	internal unsafe static void OnPlaybackFileInfoUpdated(PlayCallback* e, file_info* p_info)
@@ -1488,25 +1458,13 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void OnPlaybackTimeUpdated(PlayCallback* e, double p_time)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentPosition(p_time);
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentPosition(p_time);
 	}
 
 	internal unsafe static void OnPlaybackVolumeChanged(PlayCallback* e, float p_new_val)
 	{
-		try
-		{
-			foo_touchremote.ManagedHost.Instance.SetCurrentVolume(p_new_val);
-			TouchRemote.Core.SessionManager.StateUpdated();
-		}
-		finally
-		{
-		}
+		foo_touchremote.ManagedHost.Instance.SetCurrentVolume(p_new_val);
+		TouchRemote.Core.SessionManager.StateUpdated();
 	}
 
 	/// <summary>
