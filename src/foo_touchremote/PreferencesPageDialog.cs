@@ -50,7 +50,7 @@ namespace foo_touchremote
         private System.Windows.Forms.TextBox songAlbumArtistFormat;
         private System.Windows.Forms.TextBox songArtistFormat;
         private System.Windows.Forms.TextBox songRatingFormat;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox sortTracksCheckBox;
         private System.Windows.Forms.PictureBox generalPageLogo;
         private System.Windows.Forms.PictureBox customizationPageLogo;
         private System.Windows.Forms.CheckBox allowGuestLoginsCheckBox;
@@ -250,7 +250,7 @@ namespace foo_touchremote
             this.customizationPage = new System.Windows.Forms.TabPage();
             this.stopOnPauseCheckBox = new System.Windows.Forms.CheckBox();
             this.customizationPageLogo = new System.Windows.Forms.PictureBox();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.sortTracksCheckBox = new System.Windows.Forms.CheckBox();
             this.networkPage = new System.Windows.Forms.TabPage();
             this.trafficCompressionCheckBox = new System.Windows.Forms.CheckBox();
             this.portNumber = new System.Windows.Forms.NumericUpDown();
@@ -671,7 +671,7 @@ namespace foo_touchremote
             // 
             this.customizationPage.Controls.Add(this.stopOnPauseCheckBox);
             this.customizationPage.Controls.Add(this.customizationPageLogo);
-            this.customizationPage.Controls.Add(this.checkBox1);
+            this.customizationPage.Controls.Add(this.sortTracksCheckBox);
             this.customizationPage.Controls.Add(formatStringsGroup);
             this.customizationPage.Location = new System.Drawing.Point(4, 22);
             this.customizationPage.Name = "customizationPage";
@@ -702,16 +702,16 @@ namespace foo_touchremote
             this.customizationPageLogo.TabIndex = 9;
             this.customizationPageLogo.TabStop = false;
             // 
-            // checkBox1
+            // sortTracksCheckBox
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(16, 219);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(210, 17);
-            this.checkBox1.TabIndex = 1;
-            this.checkBox1.Text = "Sorts songs alphabetically in Tracks list";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.Visible = false;
+            this.sortTracksCheckBox.AutoSize = true;
+            this.sortTracksCheckBox.Location = new System.Drawing.Point(16, 219);
+            this.sortTracksCheckBox.Name = "sortTracksCheckBox";
+            this.sortTracksCheckBox.Size = new System.Drawing.Size(210, 17);
+            this.sortTracksCheckBox.TabIndex = 1;
+            this.sortTracksCheckBox.Text = "Sorts songs alphabetically in Tracks list";
+            this.sortTracksCheckBox.UseVisualStyleBackColor = true;
+            this.sortTracksCheckBox.Visible = false;
             // 
             // networkPage
             // 
