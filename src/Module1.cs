@@ -673,7 +673,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal unsafe static gp* CreateTrackListHandle(gp* e)
+	internal unsafe static TrackListRoot* CreateTrackListHandle(TrackListRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -682,7 +682,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreeTrackListHandle(gp* e)
+	internal unsafe static void FreeTrackListHandle(TrackListRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -692,7 +692,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static gp* SetTrackListHandle(gp* e, List<TouchRemote.Interfaces.ITrack> t)
+	internal unsafe static TrackListRoot* SetTrackListHandle(TrackListRoot* e, List<TouchRemote.Interfaces.ITrack> t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -701,7 +701,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static List<TouchRemote.Interfaces.ITrack> GetTrackListHandle(gp* e)
+	internal unsafe static List<TouchRemote.Interfaces.ITrack> GetTrackListHandle(TrackListRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -710,7 +710,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal unsafe static gq* CreateObjectHandle(gq* e)
+	internal unsafe static ObjectRoot* CreateObjectHandle(ObjectRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -719,7 +719,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static gq* SetObjectHandle(gq* e, object t)
+	internal unsafe static ObjectRoot* SetObjectHandle(ObjectRoot* e, object t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -729,7 +729,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static gv* CreateTrackHandle(gv* e)
+	internal unsafe static TrackRoot* CreateTrackHandle(TrackRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -738,7 +738,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreeTrackHandle(gv* e)
+	internal unsafe static void FreeTrackHandle(TrackRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -748,7 +748,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static gv* SetTrackHandle(gv* e, TouchRemote.Interfaces.ITrack t)
+	internal unsafe static TrackRoot* SetTrackHandle(TrackRoot* e, TouchRemote.Interfaces.ITrack t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -757,7 +757,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static TouchRemote.Interfaces.ITrack GetTrackHandle(gv* e)
+	internal unsafe static TouchRemote.Interfaces.ITrack GetTrackHandle(TrackRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -902,7 +902,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static gy* CreatePlaylistArrayHandle(gy* e)
+	internal unsafe static PlaylistArrayRoot* CreatePlaylistArrayHandle(PlaylistArrayRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -911,7 +911,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreePlaylistArrayHandle(gy* e)
+	internal unsafe static void FreePlaylistArrayHandle(PlaylistArrayRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -921,7 +921,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static gy* SetPlaylistArrayHandle(gy* e, Playlist[] t)
+	internal unsafe static PlaylistArrayRoot* SetPlaylistArrayHandle(PlaylistArrayRoot* e, Playlist[] t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -930,7 +930,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static Playlist[] GetPlaylistArrayHandle(gy* e)
+	internal unsafe static Playlist[] GetPlaylistArrayHandle(PlaylistArrayRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -939,7 +939,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal unsafe static gz* CreateMediaLibraryHandle(gz* e)
+	internal unsafe static MediaLibraryRoot* CreateMediaLibraryHandle(MediaLibraryRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -948,7 +948,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeMediaLibraryHandle(gz* e)
+	internal unsafe static void FreeMediaLibraryHandle(MediaLibraryRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -958,7 +958,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static gz* SetMediaLibraryHandle(gz* e, TouchRemote.Interfaces.IMediaLibrary t)
+	internal unsafe static MediaLibraryRoot* SetMediaLibraryHandle(MediaLibraryRoot* e, TouchRemote.Interfaces.IMediaLibrary t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -967,7 +967,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static TouchRemote.Interfaces.IMediaLibrary GetMediaLibraryHandle(gz* e)
+	internal unsafe static TouchRemote.Interfaces.IMediaLibrary GetMediaLibraryHandle(MediaLibraryRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1083,7 +1083,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hi* CreateTrackArrayHandle(hi* e)
+	internal unsafe static TrackArrayRoot* CreateTrackArrayHandle(TrackArrayRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -1092,7 +1092,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeTrackArrayHandle(hi* e)
+	internal unsafe static void FreeTrackArrayHandle(TrackArrayRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1102,7 +1102,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hi* SetTrackArrayHandle(hi* e, TouchRemote.Interfaces.ITrack[] t)
+	internal unsafe static TrackArrayRoot* SetTrackArrayHandle(TrackArrayRoot* e, TouchRemote.Interfaces.ITrack[] t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1111,7 +1111,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static TouchRemote.Interfaces.ITrack[] GetTrackArrayHandle(hi* e)
+	internal unsafe static TouchRemote.Interfaces.ITrack[] GetTrackArrayHandle(TrackArrayRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1120,7 +1120,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hj* CreatePlaylistHandle(hj* e)
+	internal unsafe static PlaylistRoot* CreatePlaylistHandle(PlaylistRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -1129,7 +1129,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreePlaylistHandle(hj* e)
+	internal unsafe static void FreePlaylistHandle(PlaylistRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1139,7 +1139,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hj* SetPlaylistHandle(hj* e, TouchRemote.Interfaces.IPlaylist t)
+	internal unsafe static PlaylistRoot* SetPlaylistHandle(PlaylistRoot* e, TouchRemote.Interfaces.IPlaylist t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1148,7 +1148,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static TouchRemote.Interfaces.IPlaylist GetPlaylistHandle(hj* e)
+	internal unsafe static TouchRemote.Interfaces.IPlaylist GetPlaylistHandle(PlaylistRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1157,7 +1157,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hk* CreateStringHandle(hk* e)
+	internal unsafe static StringRoot* CreateStringHandle(StringRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -1166,7 +1166,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreeStringHandle(hk* e)
+	internal unsafe static void FreeStringHandle(StringRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1176,7 +1176,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hk* SetStringHandle(hk* e, string t)
+	internal unsafe static StringRoot* SetStringHandle(StringRoot* e, string t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1185,7 +1185,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string GetStringHandle(hk* e)
+	internal unsafe static string GetStringHandle(StringRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1198,7 +1198,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static object GetObjectHandleTarget(gq* e)
+	internal unsafe static object GetObjectHandleTarget(ObjectRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1207,7 +1207,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hs* CreateTrackEnumerableHandle(hs* e)
+	internal unsafe static TrackEnumerableRoot* CreateTrackEnumerableHandle(TrackEnumerableRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -1216,7 +1216,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreeTrackEnumerableHandle(hs* e)
+	internal unsafe static void FreeTrackEnumerableHandle(TrackEnumerableRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1226,7 +1226,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static hs* SetTrackEnumerableHandle(hs* e, IEnumerable<TouchRemote.Interfaces.ITrack> t)
+	internal unsafe static TrackEnumerableRoot* SetTrackEnumerableHandle(TrackEnumerableRoot* e, IEnumerable<TouchRemote.Interfaces.ITrack> t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1235,7 +1235,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static IEnumerable<TouchRemote.Interfaces.ITrack> GetTrackEnumerableHandle(hs* e)
+	internal unsafe static IEnumerable<TouchRemote.Interfaces.ITrack> GetTrackEnumerableHandle(TrackEnumerableRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1259,7 +1259,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal unsafe static hz* CreateBitmapHandle(hz* e)
+	internal unsafe static BitmapRoot* CreateBitmapHandle(BitmapRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -1268,7 +1268,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreeBitmapHandle(hz* e)
+	internal unsafe static void FreeBitmapHandle(BitmapRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1278,7 +1278,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static hz* SetBitmapHandle(hz* e, Bitmap t)
+	internal unsafe static BitmapRoot* SetBitmapHandle(BitmapRoot* e, Bitmap t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1287,7 +1287,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static Bitmap GetBitmapHandle(hz* e)
+	internal unsafe static Bitmap GetBitmapHandle(BitmapRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1601,22 +1601,22 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static uint GetPreferencesPageState(PreferencesPageInstance* e)
 	{
-		return (uint)GetPreferencesPageHandle((im*)((nint)e + 24)).State;
+		return (uint)GetPreferencesPageHandle((PreferencesPageRoot*)((nint)e + 24)).State;
 	}
 
 	internal unsafe static WindowHandle* GetPreferencesPageWindowHandle(PreferencesPageInstance* e)
 	{
-		return (WindowHandle*)(void*)(IntPtr)GetPreferencesPageHandle((im*)((nint)e + 24)).Handle;
+		return (WindowHandle*)(void*)(IntPtr)GetPreferencesPageHandle((PreferencesPageRoot*)((nint)e + 24)).Handle;
 	}
 
 	internal unsafe static void ApplyPreferencesPage(PreferencesPageInstance* e)
 	{
-		GetPreferencesPageHandle((im*)((nint)e + 24)).Apply();
+		GetPreferencesPageHandle((PreferencesPageRoot*)((nint)e + 24)).Apply();
 	}
 
 	internal unsafe static void ResetPreferencesPage(PreferencesPageInstance* e)
 	{
-		GetPreferencesPageHandle((im*)((nint)e + 24)).Reset();
+		GetPreferencesPageHandle((PreferencesPageRoot*)((nint)e + 24)).Reset();
 	}
 
 	internal unsafe static int IncrementPreferencesCounter(PreferencesPageInstance* e)
@@ -1626,7 +1626,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal unsafe static im* CreatePreferencesPageHandle(im* e)
+	internal unsafe static PreferencesPageRoot* CreatePreferencesPageHandle(PreferencesPageRoot* e)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(int*)e = (int)value;
@@ -1635,7 +1635,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static void FreePreferencesPageHandle(im* e)
+	internal unsafe static void FreePreferencesPageHandle(PreferencesPageRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1645,7 +1645,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static im* SetPreferencesPageHandle(im* e, foo_touchremote.PreferencesPageDialog t)
+	internal unsafe static PreferencesPageRoot* SetPreferencesPageHandle(PreferencesPageRoot* e, foo_touchremote.PreferencesPageDialog t)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -1654,7 +1654,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static foo_touchremote.PreferencesPageDialog GetPreferencesPageHandle(im* e)
+	internal unsafe static foo_touchremote.PreferencesPageDialog GetPreferencesPageHandle(PreferencesPageRoot* e)
 	{
 		IntPtr value = new IntPtr(*(int*)e);
 		GCHandle val = (GCHandle)value;
@@ -2751,7 +2751,7 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static void FailInitDefaultAppDomain(b.LanguageSupport* e)
 	{
-		SetStringHandle((hk*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		SetStringHandle((StringRoot*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		InitializeDefaultAppDomain();
 	}
 
@@ -2759,7 +2759,7 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static void RegisterUnloadEvents(b.LanguageSupport* e)
 	{
-		SetStringHandle((hk*)e, "The C++ module failed to load during registration for the unload events.\n");
+		SetStringHandle((StringRoot*)e, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterUninitializer(OnProcessExit);
 	}
 
@@ -2844,14 +2844,14 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static b.LanguageSupport* CreateLanguageSupportHandle(b.LanguageSupport* e)
 	{
-		CreateStringHandle((hk*)e);
+		CreateStringHandle((StringRoot*)e);
 		return e;
 	}
 
 	[SecurityCritical]
 	internal unsafe static void FreeLanguageSupportHandle(b.LanguageSupport* e)
 	{
-		FreeStringHandle((hk*)e);
+		FreeStringHandle((StringRoot*)e);
 	}
 
 	/// <summary>
@@ -2867,7 +2867,7 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetStringHandle((hk*)e, "The C++ module failed to load.\n");
+			SetStringHandle((StringRoot*)e, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			// The empty try with the work in finally keeps the use-count increment and its flag
 			// from being split by an asynchronous abort. The flag tells the catch blocks whether
@@ -2892,7 +2892,7 @@ internal partial class Module1
 			}
 			// Always rethrows as a module load exception carrying the stage message, so callers
 			// see where loading stopped.
-			ThrowModuleLoadException(GetStringHandle((hk*)e), innerException);
+			ThrowModuleLoadException(GetStringHandle((StringRoot*)e), innerException);
 		}
 		catch
 		{
@@ -2900,7 +2900,7 @@ internal partial class Module1
 			{
 				HandleUnloadException(e, null);
 			}
-			ThrowModuleLoadException(GetStringHandle((hk*)e), null);
+			ThrowModuleLoadException(GetStringHandle((StringRoot*)e), null);
 		}
 	}
 

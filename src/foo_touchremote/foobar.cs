@@ -88,7 +88,7 @@ namespace foo_touchremote
         /// </summary>
         internal static void foobar_preferences_page_destroyed(PreferencesPageInstance* instance)
         {
-            Module1.FreePreferencesPageHandle((im*)((byte*)instance + 24));
+            Module1.FreePreferencesPageHandle((PreferencesPageRoot*)((byte*)instance + 24));
         }
 
         private static sbyte* Utf8(string text)

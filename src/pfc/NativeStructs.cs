@@ -190,10 +190,10 @@ internal struct gj { }
 internal struct go { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gp { }
+internal struct TrackListRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gq { }
+internal struct ObjectRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct gt { }
@@ -202,13 +202,13 @@ internal struct gt { }
 internal struct gu { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gv { }
+internal struct TrackRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gy { }
+internal struct PlaylistArrayRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gz { }
+internal struct MediaLibraryRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct ha { }
@@ -229,25 +229,25 @@ internal struct hg { }
 internal struct hh { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct hi { }
+internal struct TrackArrayRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct hj { }
+internal struct PlaylistRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct hk { }
+internal struct StringRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct hl { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct hs { }
+internal struct TrackEnumerableRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct hy { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct hz { }
+internal struct BitmapRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct ie { }
@@ -262,7 +262,7 @@ internal struct ih { }
 internal struct ii { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct im { }
+internal struct PreferencesPageRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct initquit { }

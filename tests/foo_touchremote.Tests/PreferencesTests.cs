@@ -29,7 +29,7 @@ namespace foo_touchremote.Tests
                 m_window.Controls.Add(host);
                 m_callback = PreferencesPageCallback.Create(() => Reported = State);
                 Page = new PreferencesPageDialog(Instance, host.Handle, (preferences_page_callback*)m_callback);
-                Module1.SetPreferencesPageHandle(Module1.CreatePreferencesPageHandle((im*)((byte*)Instance + 24)), Page);
+                Module1.SetPreferencesPageHandle(Module1.CreatePreferencesPageHandle((PreferencesPageRoot*)((byte*)Instance + 24)), Page);
                 host.Controls.Add(Page);
                 m_window.Show();
             }
@@ -46,7 +46,7 @@ namespace foo_touchremote.Tests
 
             public void Dispose()
             {
-                Module1.GetPreferencesPageHandle((im*)((byte*)Instance + 24)).DestroyWindowHandle();
+                Module1.GetPreferencesPageHandle((PreferencesPageRoot*)((byte*)Instance + 24)).DestroyWindowHandle();
                 m_window.Dispose();
                 PreferencesPageCallback.Free(m_callback);
                 Marshal.FreeHGlobal((IntPtr)Instance);

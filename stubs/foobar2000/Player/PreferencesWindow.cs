@@ -47,9 +47,9 @@ namespace foobar2000.Player
             m_apply.Enabled = (Module1.GetPreferencesPageState(m_instance) & 1) != 0;
         }
 
-        private im* Slot
+        private PreferencesPageRoot* Slot
         {
-            get { return (im*)((byte*)m_instance + 24); }
+            get { return (PreferencesPageRoot*)((byte*)m_instance + 24); }
         }
 
         private Button AddButton(string text, int x, EventHandler click)
