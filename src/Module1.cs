@@ -472,7 +472,7 @@ internal partial class Module1
 	internal unsafe static extern void DisposeLibraryCallbackBase(library_callback* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern bs* InitializeBsObject(bs* p0);
+	internal unsafe static extern LibraryCallback* InitializeLibraryCallback(LibraryCallback* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal unsafe static extern NativeNode* InitializeNativeNode(NativeNode* p0, NativeNode* p1);
@@ -1363,12 +1363,12 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static void DisposeLibraryCallback(bs* e)
+	internal unsafe static void DisposeLibraryCallback(LibraryCallback* e)
 	{
 		DisposeLibraryCallbackBase((library_callback*)e);
 	}
 
-	internal unsafe static void* DeleteLibraryCallback(bs* e, uint n)
+	internal unsafe static void* DeleteLibraryCallback(LibraryCallback* e, uint n)
 	{
 		DisposeLibraryCallbackBase((library_callback*)e);
 		if ((n & 1u) != 0)
@@ -1381,7 +1381,7 @@ internal partial class Module1
 	/// <summary>
 	/// Added and modified items go through AddTrack, which replaces a track whose tags changed.
 	/// </summary>
-	internal unsafe static void OnLibraryItemsAdded(bs* e, NativeTrackHandle* p_data, uint p_count)
+	internal unsafe static void OnLibraryItemsAdded(LibraryCallback* e, NativeTrackHandle* p_data, uint p_count)
 	{
 		foo_touchremote.Library library = foo_touchremote.ManagedHost.Instance.MediaLibrary;
 		using (library.BeginWrite())
@@ -1394,12 +1394,12 @@ internal partial class Module1
 		TouchRemote.Core.SessionManager.DatabaseUpdated();
 	}
 
-	internal unsafe static void OnLibraryItemsModified(bs* e, NativeTrackHandle* p_data, uint p_count)
+	internal unsafe static void OnLibraryItemsModified(LibraryCallback* e, NativeTrackHandle* p_data, uint p_count)
 	{
 		OnLibraryItemsAdded(e, p_data, p_count);
 	}
 
-	internal unsafe static void OnLibraryItemsRemoved(bs* e, NativeTrackHandle* p_data, uint p_count)
+	internal unsafe static void OnLibraryItemsRemoved(LibraryCallback* e, NativeTrackHandle* p_data, uint p_count)
 	{
 		for (uint i = 0; i < p_count; i++)
 		{

@@ -136,7 +136,7 @@ internal struct bq { }
 internal struct br { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bs { }
+internal struct LibraryCallback { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct bt { }
